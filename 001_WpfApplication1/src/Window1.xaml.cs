@@ -1,0 +1,67 @@
+using System;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+
+namespace WpfApplication1
+{
+    /// <summary>
+    /// Interaction logic for Window1.xaml
+    /// </summary>
+    public partial class Window1 : Window
+    {
+        public Window1()
+        {
+            InitializeComponent();
+        }
+
+        private void Grid_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            DragMove();
+        }
+
+        private void Grid_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        {
+            var screens = System.Windows.Forms.Screen.AllScreens;
+            // This is the window's right edge in screen units. For example, Left 100 and Width 300
+            // give 400.
+            double currentTitlebarSnap = Left + Width;
+
+            for (int i = 0; i < screens.Count(); i++)
+            {
+                var scrfilter = screens[i].WorkingArea;
+                if(scrfilter.X > currentTitlebarSnap)
+                {
+                    if (scrfilter.Width > Math.Abs(Left))
+                    {
+
+                    }
+                    else if (scrfilter.Width > Left)
+                    {
+                        // This sets Left to minus the area's width. For example, Width 1920 and
+                        // Left -2000 give Left -1920.
+                        Left -= scrfilter.Width + Left;
+                    }
+                    return;
+                }
+                else if (scrfilter.X > Left && scrfilter.X <= currentTitlebarSnap)
+                {
+                    if (Math.Abs(Left) > Math.Abs(currentTitlebarSnap))
+                    {
+                        // This puts the window's right edge exactly at the area's X.
+                        Left = scrfilter.X - Width;
+                    }
+                    else
+                        Left = scrfilter.X;
+                    return;
+                }
+                else if (currentTitlebarSnap > scrfilter.Width)
+                    Left = scrfilter.Width - Width;
+                // This return runs at the end of the first pass, so only the first screen in
+                // AllScreens is ever checked.
+                return;
+            }
+        }
+    }
+}
