@@ -8,6 +8,7 @@ using MouseExtender.Logic.Events;
 using MouseExtender.Logic.Constants;
 using MouseExtender.Logic.Managers;
 using MouseExtender.Controls.UserControls;
+using MouseExtender.Controls.Windows;
 using MouseExtender.Logic.Helpers;
 using System.IO;
 using System.Collections.Generic;

@@ -51,6 +51,7 @@ namespace MouseExtender.Controls.UserControls
 			InitializeComponent();
 			popup.Closed += new EventHandler(Popup_Closed);
 			popup.Opened += new EventHandler(Popup_Opened);
+			popup.CustomPopupPlacementCallback = Callback;
 		}
 
 		//this callback is used to locate popup in window center

@@ -1,0 +1,4 @@
+namespace MouseExtender.Logic.Common
+{
+	public delegate void MouseHookHandler(object sender, MouseHookEventArgs e);
+}

@@ -1,0 +1,4 @@
+namespace MouseExtender.Logic.Events
+{
+    public delegate void LaunchItemSelecting(object sender, LaunchItemSelectingEventArgs e);
+}
