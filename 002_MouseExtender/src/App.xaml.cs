@@ -21,17 +21,25 @@ namespace MouseExtender
 
         #endregion
 
-        #region Event handlers
+        #region Constructors
 
         /// <summary>
-        /// Applies the saved UI culture before any window reads its texts, then shows the panel.
+        /// Applies the saved UI culture before the application's resources and any window read
+        /// their texts.
         /// </summary>
-        private void Application_Startup(object sender, StartupEventArgs e)
+        public App()
         {
             string uiCulture = SettingsManager.CurrentSettings.UICulture;
             if (!string.IsNullOrEmpty(uiCulture))
                 ResourceManager.SetCulture(new CultureInfo(uiCulture));
+        }
 
+        #endregion
+
+        #region Event handlers
+
+        private void Application_Startup(object sender, StartupEventArgs e)
+        {
             MainWindowInstance = new MainWindow();
             MainWindowInstance.Show();
         }

@@ -9,11 +9,12 @@ namespace MouseExtender.Controls.UserControls
 {
     /// <summary>
     /// The saved settings, loaded each time the popup shows them; ApplySetting stores and saves
-    /// them. Excluded programs are added and removed at once.
+    /// them. Excluded programs change in the settings at once, so the hook honours them, and are
+    /// written with the rest.
     /// </summary>
     public partial class SettingsUC : UserControl
     {
-        private const MouseExtenderButton ModifierKeys = MouseExtenderButton.CtrlKey | MouseExtenderButton.AltKey | MouseExtenderButton.ShiftKey;
+        private const MouseExtenderButton ModifierFlags = MouseExtenderButton.CtrlKey | MouseExtenderButton.AltKey | MouseExtenderButton.ShiftKey;
 
         private static readonly MouseExtenderButton[] MouseButtons =
         {
@@ -68,7 +69,7 @@ namespace MouseExtender.Controls.UserControls
             cbHideCloseButton.IsChecked = settings.HideCloseButton;
 
             MouseExtenderButton combination = settings.MouseKeysCombination;
-            cbMouseButton.SelectedItem = combination & ~ModifierKeys;
+            cbMouseButton.SelectedItem = combination & ~ModifierFlags;
             cbCtrl.IsChecked = (combination & MouseExtenderButton.CtrlKey) == MouseExtenderButton.CtrlKey;
             cbAlt.IsChecked = (combination & MouseExtenderButton.AltKey) == MouseExtenderButton.AltKey;
             cbShift.IsChecked = (combination & MouseExtenderButton.ShiftKey) == MouseExtenderButton.ShiftKey;
