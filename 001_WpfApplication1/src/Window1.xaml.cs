@@ -56,11 +56,11 @@ namespace WpfApplication1
                         Left = scrfilter.X;
                     return;
                 }
-                else if (currentTitlebarSnap > scrfilter.Width)
-                    Left = scrfilter.Width - Width;
-                // This return runs at the end of the first pass, so only the first screen in
-                // AllScreens is ever checked.
-                return;
+                else if (currentTitlebarSnap > scrfilter.Right && Left < scrfilter.Right)
+                {
+                    Left = scrfilter.Right - Width;
+                    return;
+                }
             }
         }
     }
