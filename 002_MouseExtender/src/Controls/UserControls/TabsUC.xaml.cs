@@ -208,7 +208,7 @@ namespace MouseExtender.Controls.UserControls
 
 			// Only the first child at each level is followed, so this finds a Button only on that
 			// single path down.
-			while (VisualTreeHelper.GetChildrenCount(parent) > 0)
+			while (parent != null && VisualTreeHelper.GetChildrenCount(parent) > 0)
 			{
 				button = VisualTreeHelper.GetChild(parent, 0) as Button;
 				if (button != null) break;

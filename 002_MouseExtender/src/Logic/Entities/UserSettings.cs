@@ -307,6 +307,11 @@ namespace MouseExtender.Logic.Entities
 			{
 				CheckUpdatesPeriod = Enums.CheckUpdatesPeriod.Dayly;
 			}
+
+			if (ExcludedPrograms == null)
+			{
+				ExcludedPrograms = new ObservableCollection<ExcludedProgram>();
+			}
         }
 	}
 }

@@ -23,7 +23,7 @@ namespace MouseExtender.Logic.Managers
         private const string latestReleaseXPath = "/rss/channel/item[{0}]/";
         private const string releaseDescriptionXPath = "/rss/channel/item[{0}]/description";
         private const string releaseUrlXPath = "/rss/channel/item[{0}]/link";
-        private const string versionRegEx = @"Version.*(?<version>\d+\.\d+\.\d+\.\d+)";
+        private const string versionRegEx = @"Version.*?(?<version>\d+\.\d+\.\d+\.\d+)";
         private const string groupName = "version";
         #endregion
 
@@ -177,12 +177,15 @@ namespace MouseExtender.Logic.Managers
 
         private static XmlDocument DownloadReleaseRss()
         {
-            WebClient webClient = new WebClient();
-            webClient.UseDefaultCredentials = true;
-            webClient.Proxy = WebRequest.DefaultWebProxy;
-            webClient.Proxy.Credentials = CredentialCache.DefaultNetworkCredentials;
+            string rssResponse;
+            using (WebClient webClient = new WebClient())
+            {
+                webClient.UseDefaultCredentials = true;
+                webClient.Proxy = WebRequest.DefaultWebProxy;
+                webClient.Proxy.Credentials = CredentialCache.DefaultNetworkCredentials;
 
-            string rssResponse = webClient.DownloadString(releaseRssUrl);
+                rssResponse = webClient.DownloadString(releaseRssUrl);
+            }
 
             XmlDocument rss = new XmlDocument();
             rss.LoadXml(rssResponse);
