@@ -26,39 +26,39 @@ namespace WpfApplication1
             var screens = System.Windows.Forms.Screen.AllScreens;
             // This is the window's right edge in screen units. For example, Left 100 and Width 300
             // give 400.
-            double currentTitlebarSnap = Left + Width;
+            double windowRight = Left + Width;
 
             for (int i = 0; i < screens.Count(); i++)
             {
-                var scrfilter = screens[i].WorkingArea;
-                if(scrfilter.X > currentTitlebarSnap)
+                var workingArea = screens[i].WorkingArea;
+                if(workingArea.X > windowRight)
                 {
-                    if (scrfilter.Width > Math.Abs(Left))
+                    if (workingArea.Width > Math.Abs(Left))
                     {
 
                     }
-                    else if (scrfilter.Width > Left)
+                    else if (workingArea.Width > Left)
                     {
                         // This sets Left to minus the area's width. For example, Width 1920 and
                         // Left -2000 give Left -1920.
-                        Left -= scrfilter.Width + Left;
+                        Left -= workingArea.Width + Left;
                     }
                     return;
                 }
-                else if (scrfilter.X > Left && scrfilter.X <= currentTitlebarSnap)
+                else if (workingArea.X > Left && workingArea.X <= windowRight)
                 {
-                    if (Math.Abs(Left) > Math.Abs(currentTitlebarSnap))
+                    if (Math.Abs(Left) > Math.Abs(windowRight))
                     {
                         // This puts the window's right edge exactly at the area's X.
-                        Left = scrfilter.X - Width;
+                        Left = workingArea.X - Width;
                     }
                     else
-                        Left = scrfilter.X;
+                        Left = workingArea.X;
                     return;
                 }
-                else if (currentTitlebarSnap > scrfilter.Right && Left < scrfilter.Right)
+                else if (windowRight > workingArea.Right && Left < workingArea.Right)
                 {
-                    Left = scrfilter.Right - Width;
+                    Left = workingArea.Right - Width;
                     return;
                 }
             }
