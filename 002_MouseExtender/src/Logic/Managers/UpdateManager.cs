@@ -44,7 +44,7 @@ namespace MouseExtender.Logic.Managers
 
             _updateTimer.Tick += new EventHandler(CheckUpdatesPeriodicaly);
             _worker.WorkerSupportsCancellation = true;
-            _worker.DoWork += new DoWorkEventHandler(СheckForUpdates);
+            _worker.DoWork += new DoWorkEventHandler(CheckForUpdates);
             _worker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(UpdatesCheckingCompleted);
         }
         #endregion
@@ -273,7 +273,7 @@ namespace MouseExtender.Logic.Managers
         /// Runs on the worker thread; exceptions propagate to RunWorkerCompleted as e.Error instead
         /// of being caught here.
         /// </summary>
-        private static void СheckForUpdates(object sender, DoWorkEventArgs e)
+        private static void CheckForUpdates(object sender, DoWorkEventArgs e)
         {
             CheckUpdatesEventArgs result = new CheckUpdatesEventArgs();
             // Result is attached before the check so the completion handler sees the same object
