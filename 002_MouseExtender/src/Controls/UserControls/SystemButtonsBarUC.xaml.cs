@@ -61,7 +61,7 @@ namespace MouseExtender.Controls.UserControls
             // loaded.
             _takeAnActionTimer = new DispatcherTimer();
             _takeAnActionTimer.Interval = TimeSpan.FromSeconds(1);
-            _takeAnActionTimer.Tick += _hibernateTimer_Tick;
+            _takeAnActionTimer.Tick += _takeAnActionTimer_Tick;
         }
 
         private void btnControlPanel_MouseDoubleClick(object sender, MouseButtonEventArgs e)
@@ -158,7 +158,7 @@ namespace MouseExtender.Controls.UserControls
         /// Runs once per second. It takes one second off the remaining span and fires the chosen
         /// action when the span reaches zero or less.
         /// </summary>
-        private void _hibernateTimer_Tick(object sender, EventArgs e)
+        private void _takeAnActionTimer_Tick(object sender, EventArgs e)
         {
             if (!_timeSpanToAct.HasValue)
             {
