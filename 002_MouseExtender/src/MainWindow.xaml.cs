@@ -245,7 +245,7 @@ namespace MouseExtender
             string message = isNew ? string.Format(Messages.NewVersionNotification, version) : Messages.HaveLatestVersion;
             string title = isNew ? Messages.NewVersionTitle : Messages.HaveLatestVersionTitle;
 
-            UpdateCheckBalloonUC ucViewConverter = new UpdateCheckBalloonUC()
+            UpdateCheckBalloonUC ucBalloon = new UpdateCheckBalloonUC()
             {
                 DataContext = new UpdateCheckBalloonUC.ControlsState()
                 {
@@ -256,7 +256,7 @@ namespace MouseExtender
             };
 
             // The balloon closes itself after 7000 ms.
-            tbIcon.ShowCustomBalloon(ucViewConverter, PopupAnimation.Slide, 7000);
+            tbIcon.ShowCustomBalloon(ucBalloon, PopupAnimation.Slide, 7000);
         }
 
         private void SetCorrectWindowStyle()
@@ -267,7 +267,7 @@ namespace MouseExtender
             // WS_EX_TOOLWINDOW is OR-ed into the current extended style, so the other existing
             // bits are kept. The handle only exists after the window is shown, which is why this
             // runs from ContentRendered.
-            int exStyle = (int)(IntPtr)Win32Helper.GetWindowLong(wndHelper.Handle, (int)GetWindowLongFields.GWL_EXSTYLE);
+            int exStyle = (int)Win32Helper.GetWindowLong(wndHelper.Handle, (int)GetWindowLongFields.GWL_EXSTYLE);
 
             exStyle |= (int)ExtendedWindowStyles.WS_EX_TOOLWINDOW;
             WindowStylesHelper.SetWindowLong(wndHelper.Handle, (int)GetWindowLongFields.GWL_EXSTYLE, (IntPtr)exStyle);
@@ -766,8 +766,7 @@ namespace MouseExtender
 
             if (_popup.placeholder.Child is EditItemUC)
             {
-                EditItemUC editUC = null;
-                editUC = _popup.placeholder.Child as EditItemUC;
+                EditItemUC editUC = _popup.placeholder.Child as EditItemUC;
                 // The item and icon are set on the reused editor. A new editor gets its item
                 // through the constructor.
                 editUC.SetItem(uc.Item);
@@ -775,8 +774,7 @@ namespace MouseExtender
             }
             else
             {
-                EditItemUC editUC = null;
-                editUC = new EditItemUC(uc.Item);
+                EditItemUC editUC = new EditItemUC(uc.Item);
 
                 _popup.placeholder.Child = editUC;
 
